@@ -274,7 +274,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
             string domainName = "";
             String[] tempStringArray;
             char charTilda = '~';
-            Bralerio.Shared.Security objSecurity = null;
+            Bralerio.Shared.Security objSecurity = new Bralerio.Shared.Security();
             string secretKey="";
             try
             {

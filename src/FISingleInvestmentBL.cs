@@ -271,9 +271,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
                 commonFunctionBL = new CommonFunctionsBL(dataLibrary);
 
                 commonFunctionAccessDAL = new CommonFunctionsAccessDAL(dataLibrary);
-                // The period count comes back through the out parameter; how depoFreq maps to a
+                // The period count comes back through the ref parameter; how depoFreq maps to a
                 // unit is decided by the DAL.
-                commonFunctionAccessDAL.GetDateDiffrence(depoFreq, rdStartDate, rdEndDate, out diffrence);
+                commonFunctionAccessDAL.GetDateDiffrence(depoFreq, rdStartDate, rdEndDate, ref diffrence);
 
                 investmentValue = instaAmt * diffrence;
                 
