@@ -186,14 +186,39 @@ namespace Bralerio.Shared.DataAccess
             return CreateCommand(transaction != null ? transaction.Connection : GetConnection(), sql, parameters, transaction);
         }
 
+        /// <summary>
+        /// Reads the rows into a table whose columns take the type of the stored values; a column
+        /// declared DATETIME holds DateTime values, so that they are bound back as dates. A name
+        /// that the query repeats gets a number (ModiBy, ModiBy1).
+        /// </summary>
         private static DataTable Load(IDbCommand command)
         {
             DataTable table = new DataTable();
             using (command)
-            using (IDataReader reader = command.ExecuteReader())
+            using (SqliteDataReader reader = (SqliteDataReader)command.ExecuteReader())
             {
-                table.Load(reader);
+                for (int ordinal = 0; ordinal < reader.FieldCount; ordinal++)
+                {
+                    string name = reader.GetName(ordinal);
+                    for (int number = 1; table.Columns.Contains(name); number++)
+                    {
+                        name = reader.GetName(ordinal) + number;
+                    }
+                    table.Columns.Add(name, string.Equals(reader.GetDataTypeName(ordinal), "DATETIME", StringComparison.OrdinalIgnoreCase)
+                        ? typeof(DateTime) : reader.GetFieldType(ordinal));
+                }
+                object[] values = new object[reader.FieldCount];
+                while (reader.Read())
+                {
+                    for (int ordinal = 0; ordinal < reader.FieldCount; ordinal++)
+                    {
+                        values[ordinal] = table.Columns[ordinal].DataType == typeof(DateTime) && !reader.IsDBNull(ordinal)
+                            ? reader.GetDateTime(ordinal) : reader.GetValue(ordinal);
+                    }
+                    table.Rows.Add(values);
+                }
             }
+            table.AcceptChanges();
             return table;
         }
         #endregion
