@@ -140,6 +140,30 @@ CREATE TABLE FITransactions (
     ModiBy INTEGER
 );
 
+-- ConsNAVOf is the NAV that the fund's transactions take: 1 the entry NAV, 2 the exit NAV.
+CREATE TABLE Funds (
+    FundID INTEGER PRIMARY KEY,
+    FundName TEXT NOT NULL,
+    ConsNAVOf INTEGER NOT NULL DEFAULT 1
+);
+
+CREATE TABLE NAVs (
+    FundID INTEGER NOT NULL,
+    NAVDate DATETIME NOT NULL,
+    EntrNAV REAL,
+    ExitNAV REAL,
+    PRIMARY KEY (FundID, NAVDate)
+);
+
+-- Mutual-fund transaction types; UnitSign is the sign of a type's units.
+CREATE TABLE MFTranTypes (
+    TranTypeID INTEGER PRIMARY KEY,
+    TranTypeName TEXT NOT NULL,
+    UnitSign INTEGER NOT NULL
+);
+INSERT INTO MFTranTypes VALUES (1, 'Purchase', 1), (2, 'Redemption', -1), (3, 'Dividend Payout', 0),
+    (4, 'Dividend Reinvestment', 1), (5, 'Bonus', 1);
+
 CREATE TABLE Folios (
     FoliID INTEGER PRIMARY KEY,
     AccoID INTEGER NOT NULL,
