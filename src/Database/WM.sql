@@ -118,6 +118,33 @@ CREATE TABLE PremiumDeposits (
     CredCardID INTEGER
 );
 
+-- Schemes. SaveSchemeData stores the scheme data (ScheInfo) against the other-info text
+-- (OtheInfo), with the WMEditionType (EditType) that saved it.
+CREATE TABLE Schemes (
+    ScheCode INTEGER PRIMARY KEY,
+    ScheName TEXT,
+    ScheInfo TEXT,
+    OtheInfo TEXT UNIQUE,
+    EditType INTEGER
+);
+
+-- The rates of a scheme, each in force from its EffeDate.
+CREATE TABLE SchemeRates (
+    ScheCode INTEGER NOT NULL,
+    EffeDate DATETIME NOT NULL,
+    Rate REAL NOT NULL,
+    CompMode TEXT,
+    PRIMARY KEY (ScheCode, EffeDate)
+);
+
+-- The premature-withdrawal rate of a scheme for money held from FromMont to UptoMont whole months.
+CREATE TABLE PreMatuRates (
+    ScheCode INTEGER NOT NULL,
+    FromMont INTEGER NOT NULL,
+    UptoMont INTEGER NOT NULL,
+    Rate REAL NOT NULL
+);
+
 -- Fixed-income transactions. An investment (InveID) has one current row; a save archives it
 -- (IsArch = 1) and inserts the new one.
 CREATE TABLE FITransactions (

@@ -165,7 +165,8 @@ namespace Bralerio.Shared.DataAccess
 
         /// <summary>
         /// Stores every column of the row in the table of that name: inserts it when its key is
-        /// null or DBNull, else updates the row of that key. Returns the key.
+        /// null or DBNull, else updates the row of that key. Returns the key, or null when no row
+        /// has it.
         /// </summary>
         public object SaveRow(string tableName, string keyColumn, DataRow row, IDbTransaction transaction = null)
         {
@@ -176,9 +177,8 @@ namespace Bralerio.Shared.DataAccess
                 return ExecuteScalar("INSERT INTO [" + tableName + "] ([" + string.Join("], [", columns) + "]) VALUES (@"
                     + string.Join(", @", columns) + "); SELECT last_insert_rowid()", parameters, transaction);
             }
-            ExecuteNonQuery("UPDATE [" + tableName + "] SET " + string.Join(", ", columns.Select(name => "[" + name + "] = @" + name))
-                + " WHERE [" + keyColumn + "] = @" + keyColumn, parameters, transaction);
-            return row[keyColumn];
+            return ExecuteNonQuery("UPDATE [" + tableName + "] SET " + string.Join(", ", columns.Select(name => "[" + name + "] = @" + name))
+                + " WHERE [" + keyColumn + "] = @" + keyColumn, parameters, transaction) > 0 ? row[keyColumn] : null;
         }
 
         private IDbCommand CreateCommand(string sql, DBParameters parameters, IDbTransaction transaction)
