@@ -99,6 +99,26 @@ CREATE TABLE Policies (
     DueDate DATETIME
 );
 
+-- The cash-flow rules of a policy product. AmouReceFromYear and AmouReceUptoYear are the
+-- ExpBenifitIncomeYearOf values that the first and the last inflow count from, with their years in
+-- AmouReceFromYearOf and AmouReceUptoYearOf; Intervals is the step in years between inflows.
+-- AmtExpePer is the percentage of the PolicyCashFlowRuleAmountExpected value in AmtExpePerof, and
+-- IsComp says whether an increase compounds.
+CREATE TABLE CashFlowRules (
+    RuleID INTEGER PRIMARY KEY,
+    ProdID INTEGER NOT NULL,
+    AmouReceFromYear INTEGER NOT NULL,
+    AmouReceFromYearOf INTEGER NOT NULL,
+    AmouReceUptoYear INTEGER NOT NULL,
+    AmouReceUptoYearOf INTEGER NOT NULL,
+    Intervals INTEGER NOT NULL,
+    AmtExpePerof INTEGER NOT NULL,
+    AmtExpePer INTEGER NOT NULL,
+    IsComp INTEGER NOT NULL DEFAULT 0,
+    CashFlowType TEXT,
+    CashFlowDesc TEXT
+);
+
 -- The premium periods of a policy, from which PremiumScheduleTableGet makes its due dates.
 CREATE TABLE PremiumPeriods (
     PoliKey INTEGER NOT NULL,
@@ -143,6 +163,22 @@ CREATE TABLE PreMatuRates (
     FromMont INTEGER NOT NULL,
     UptoMont INTEGER NOT NULL,
     Rate REAL NOT NULL
+);
+
+-- The units that a unit-linked policy holds in each of its funds.
+CREATE TABLE PolicyFunds (
+    PoliKey INTEGER NOT NULL,
+    FundID INTEGER NOT NULL,
+    Units REAL NOT NULL,
+    PRIMARY KEY (PoliKey, FundID)
+);
+
+-- NAVs of life-insurance funds, copied from the outside price file.
+CREATE TABLE LIFundNAVs (
+    FundID INTEGER NOT NULL,
+    NAVDate DATETIME NOT NULL,
+    NAV REAL NOT NULL,
+    PRIMARY KEY (FundID, NAVDate)
 );
 
 -- Fixed-income transactions. An investment (InveID) has one current row; a save archives it
@@ -233,6 +269,18 @@ CREATE TABLE StockTransactions (
     Pric REAL,
     DemaAccoID INTEGER,
     BankAccoID INTEGER
+);
+
+-- Stock prices of each exchange (ExchID), copied from the outside price file.
+CREATE TABLE StockPrices (
+    ScriID INTEGER NOT NULL,
+    ExchID INTEGER NOT NULL,
+    PricDate DATETIME NOT NULL,
+    OpenPric REAL,
+    HighPric REAL,
+    LowPric REAL,
+    ClosPric REAL,
+    PRIMARY KEY (ScriID, ExchID, PricDate)
 );
 
 -- Bank auto-debit (ECS) plans. ECSCate is a Category and InveID the investment of that

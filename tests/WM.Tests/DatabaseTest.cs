@@ -26,15 +26,16 @@ namespace WM.Tests
         }
 
         /// <summary>
-        /// Makes a database file from one of the schema files that ship with the library.
+        /// Makes a database file from one of the schema files that ship with the library, then
+        /// runs the SQL given for its rows.
         /// </summary>
-        protected static void CreateDatabase(string databaseFile, string schemaFile)
+        protected static void CreateDatabase(string databaseFile, string schemaFile, string rowsSql = "")
         {
             using (SqliteConnection connection = new SqliteConnection("Data Source=" + databaseFile))
             {
                 connection.Open();
                 SqliteCommand command = connection.CreateCommand();
-                command.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Database", schemaFile));
+                command.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Database", schemaFile)) + rowsSql;
                 command.ExecuteNonQuery();
             }
         }

@@ -164,6 +164,20 @@ namespace Bralerio.Shared.DataAccess
         }
 
         /// <summary>
+        /// Runs the SQL once for each row of the table, with the row's columns as parameters;
+        /// returns the number of rows affected in all.
+        /// </summary>
+        public int ExecuteForEachRow(string sql, DataTable rows, IDbTransaction transaction = null)
+        {
+            int rowsAffected = 0;
+            foreach (DataRow row in rows.Rows)
+            {
+                rowsAffected += ExecuteNonQuery(sql, new DBParameters(row), transaction);
+            }
+            return rowsAffected;
+        }
+
+        /// <summary>
         /// Stores every column of the row in the table of that name: inserts it when its key is
         /// null or DBNull, else updates the row of that key. Returns the key, or null when no row
         /// has it.
@@ -188,7 +202,8 @@ namespace Bralerio.Shared.DataAccess
 
         /// <summary>
         /// Reads the rows into a table whose columns take the type of the stored values; a column
-        /// declared DATETIME holds DateTime values, so that they are bound back as dates. A name
+        /// declared DATETIME holds DateTime values, so that they are bound back as dates, and one
+        /// without a type of its own (SQLite's BLOB) holds any value. A name
         /// that the query repeats gets a number (ModiBy, ModiBy1).
         /// </summary>
         private static DataTable Load(IDbCommand command)
@@ -204,8 +219,17 @@ namespace Bralerio.Shared.DataAccess
                     {
                         name = reader.GetName(ordinal) + number;
                     }
-                    table.Columns.Add(name, string.Equals(reader.GetDataTypeName(ordinal), "DATETIME", StringComparison.OrdinalIgnoreCase)
-                        ? typeof(DateTime) : reader.GetFieldType(ordinal));
+                    Type columnType = reader.GetFieldType(ordinal);
+                    if (string.Equals(reader.GetDataTypeName(ordinal), "DATETIME", StringComparison.OrdinalIgnoreCase))
+                    {
+                        columnType = typeof(DateTime);
+                    }
+                    else if (columnType == typeof(byte[]))
+                    {
+                        // SQLite reports BLOB for an expression that the first row leaves NULL.
+                        columnType = typeof(object);
+                    }
+                    table.Columns.Add(name, columnType);
                 }
                 object[] values = new object[reader.FieldCount];
                 while (reader.Read())
