@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using Bralerio.AppServices.BusinessLogic.VMGold.WM;
+using Bralerio.Shared;
 using Xunit;
 
 namespace WM.Tests
@@ -36,8 +37,8 @@ namespace WM.Tests
         private string Balances(int folioID)
         {
             return string.Join(",", mf.GetTransactionsUpto(folioID, DateTime.MaxValue).Select().Select(row => row["Units"]))
-                + " / " + string.Join(",", DataLib.ExecuteTable("SELECT CBUnits FROM MFTransactions WHERE FoliID = " + folioID
-                + " ORDER BY TranDate").Select().Select(row => row["CBUnits"]));
+                + " / " + string.Join(",", DataLib.ExecuteTable("SELECT CBUnits FROM MFTransactions WHERE FoliID = @FoliID ORDER BY TranDate",
+                new DBParameters().Add("FoliID", folioID)).Select().Select(row => row["CBUnits"]));
         }
 
         [Fact]
