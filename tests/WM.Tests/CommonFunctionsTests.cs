@@ -29,6 +29,11 @@ namespace WM.Tests
         [Fact]
         public void MissingDatabaseFile_FailsToOpenAndIsNotCreated()
         {
+            DataLib.GetConnection();
+            DataLib.Dispose();
+            File.Delete(Path.Combine(Folder, "WM.db"));
+            Assert.ThrowsAny<Exception>(() => new DataLib { DataSourceKey = "VMPro", ConfigFilePath = ConfigFile }.GetConnection());
+
             File.WriteAllText(ConfigFile, "<DataSources><DataSource Key=\"VMPro\" Type=\"MsAccess2003\" File=\"None.db\" /></DataSources>");
             DataLib missing = new DataLib { DataSourceKey = "VMPro", ConfigFilePath = ConfigFile };
 

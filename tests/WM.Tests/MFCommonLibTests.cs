@@ -70,10 +70,14 @@ namespace WM.Tests
             Assert.Equal("50,100 / 100,150,80", Balances(1));
             mf.SaveTransaction(NewTransaction(1, 1, Monday, 500), true);
             Assert.Equal("50,50,100 / 100,150,200,180", Balances(1));
+            DataRow sameDay = mf.GetMFTransactionRow(3L);
+            sameDay["Units"] = 100.0;
+            mf.SaveTransaction(sameDay, true);
+            Assert.Equal("50,100,100 / 100,200,250,230", Balances(1));
 
             Sql("UPDATE MFTransactions SET CBUnits = 0");
             mf.UpdateCBUnitsOfAllTransactionsForFolio(1);
-            Assert.Equal("50,50,100 / 100,150,200,180", Balances(1));
+            Assert.Equal("50,100,100 / 100,200,250,230", Balances(1));
         }
 
         [Fact]

@@ -97,6 +97,8 @@ namespace WM.Tests
             Assert.Equal("LIC-1", master.Tables["Policies"].Rows[0]["PoliNumb"]);
             Assert.Single(master.Tables["PremiumPeriods"].Select());
             Assert.Equal(2, master.Tables["PolicyFunds"].Rows.Count);
+            master = Policy.LifePolicyMasterDataGet(new DBParameters().Add("PoliKey", 2));
+            Assert.Equal("LIC-2", master.Tables["Policies"].Rows[0]["PoliNumb"]);
         }
 
         [Fact]

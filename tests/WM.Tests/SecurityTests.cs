@@ -18,6 +18,7 @@ namespace WM.Tests
 
             string folder = Directory.CreateTempSubdirectory().FullName;
             File.WriteAllText(Path.Combine(folder, "in.txt"), "file text");
+            File.WriteAllText(Path.Combine(folder, "out.txt"), new string('x', 200));
             security.EncryptFile256("key", Path.Combine(folder, "in.txt"), Path.Combine(folder, "enc.bin"));
             security.DecryptFile256("key", Path.Combine(folder, "enc.bin"), Path.Combine(folder, "out.txt"));
             Assert.Equal("file text", File.ReadAllText(Path.Combine(folder, "out.txt")));

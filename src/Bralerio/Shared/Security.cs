@@ -395,7 +395,7 @@ namespace Bralerio.Shared
             {
                 inStream = OpenFile(fileNameInput, FileMode.Open,
                     FileAccess.Read);
-                outStream = OpenFile(fileNameOutput, FileMode.OpenOrCreate,
+                outStream = OpenFile(fileNameOutput, FileMode.Create,
                     FileAccess.Write);
 
                 streamData = EncryptStream256(strKey, inStream);
@@ -426,7 +426,7 @@ namespace Bralerio.Shared
             {
                 inStream = OpenFile(fileNameInput, FileMode.Open,
                     FileAccess.Read);
-                outStream = OpenFile(fileNameOutput, FileMode.OpenOrCreate,
+                outStream = OpenFile(fileNameOutput, FileMode.Create,
                     FileAccess.Write);
                 streamData = DecryptStream256(strKey, inStream);
                 streamData.WriteTo(outStream);

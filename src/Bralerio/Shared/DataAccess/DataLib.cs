@@ -61,7 +61,7 @@ namespace Bralerio.Shared.DataAccess
                 string databaseFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(ConfigFilePath)),
                     GetDataSource().Attribute("File").Value);
                 SqliteConnection newConnection = new SqliteConnection(new SqliteConnectionStringBuilder
-                    { DataSource = databaseFile, Mode = SqliteOpenMode.ReadWrite }.ToString());
+                    { DataSource = databaseFile, Mode = SqliteOpenMode.ReadWrite, Pooling = false }.ToString());
                 newConnection.Open();
                 connection = newConnection;
             }

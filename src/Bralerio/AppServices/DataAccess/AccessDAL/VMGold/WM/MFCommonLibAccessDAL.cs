@@ -47,7 +47,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.WM
         /// A row without a NAV takes the fund's NAV of the first NAV date on or after its date, and
         /// a row without units takes amount / NAV, with the sign of its type. The row is inserted
         /// or updated, its TranID and balance units are set, and with updateProceedingTransactions
-        /// the balance units of the folio's later transactions are rewritten.
+        /// the balance units of all the folio's transactions are rewritten.
         /// </summary>
         private bool SaveTransaction(DataRow transactionRow, IDbTransaction transaction, bool updateProceedingTransactions)
         {
@@ -67,7 +67,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.WM
             dataLibrary.ExecuteNonQuery("UPDATE MFTransactions SET CBUnits = (SELECT ROUND(SUM(t.Units), 3) FROM MFTransactions t"
                 + " WHERE t.FoliID = MFTransactions.FoliID AND (t.TranDate < MFTransactions.TranDate"
                 + " OR t.TranDate = MFTransactions.TranDate AND t.TranID <= MFTransactions.TranID))"
-                + " WHERE TranID = @TranID OR @Proceeding AND FoliID = @FoliID AND TranDate > @TranDate",
+                + " WHERE TranID = @TranID OR @Proceeding AND FoliID = @FoliID",
                 new DBParameters(transactionRow).Add("Proceeding", updateProceedingTransactions), transaction);
             return true;
         }

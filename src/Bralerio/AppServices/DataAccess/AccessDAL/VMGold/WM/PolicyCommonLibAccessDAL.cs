@@ -87,7 +87,7 @@ namespace Bralerio.AppServices.DataAccess.AccessDAL.VMGold.WM
             foreach (string tableName in POLICY_MASTER_TABLES)
             {
                 DataTable masterTable = dataLibrary.ExecuteTable("SELECT * FROM " + tableName + " WHERE PoliKey = @PoliKey",
-                    new DBParameters().Add("PoliKey", parameters));
+                    parameters as DBParameters ?? new DBParameters().Add("PoliKey", parameters));
                 masterTable.TableName = tableName;
                 masterDataSet.Tables.Add(masterTable);
             }
