@@ -115,8 +115,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
 						isCompnd = Convert.ToBoolean(row["IsComp"]);
                         // The "Upto" date is worked out before the "From" date, but both only feed
                         // the loop bounds, so the order has no effect.
-                        tempToInflowDate = GetInflowDate(intReceYearUpto,intReceYearUptoOf,tempCommDate,tempDOB,bytTerm,bytPPT);
-						tempFromInflowDate = GetInflowDate(intReceYearFrom,intfromYearOf,tempCommDate,tempDOB,bytTerm,bytPPT);
+                        tempToInflowDate = GetInflowDate(intReceYearUptoOf,intReceYearUpto,tempCommDate,tempDOB,bytTerm,bytPPT);
+						tempFromInflowDate = GetInflowDate(intfromYearOf,intReceYearFrom,tempCommDate,tempDOB,bytTerm,bytPPT);
 						tempPrevInflowdate = tempFromInflowDate;
 						// The loop runs once per calendar year between the two dates, but it
 						// advances by Intervals years each pass. Example: from 2025 to 2035 with
@@ -209,7 +209,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
 
         /// <summary>
         /// The first parameter selects the reference point and the second is the year offset. The
-        /// caller passes its "Year" and "YearOf" values into these two slots. An unmatched
+        /// caller passes its "YearOf" and "Year" values into these two slots. An unmatched
         /// reference value falls back to the current date and time.
         /// </summary>
         private DateTime GetInflowDate(int intYearof, int amouReceYear, DateTime commDate, DateTime DOB, byte Term, byte PPT)
@@ -284,15 +284,13 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
                     else
                         tempToInflowDate = inflowDate;
                     // The do-while always counts at least one premium. With mode S the step is 0
-                    // months, so the loop only ends because the date check stops it on the first
-                    // pass when the end date is not after CommDate. Otherwise it would never
-                    // finish.
+                    // months, so the single premium is the only one counted.
                     do
                     {
                         tempTotalPremium = tempTotalPremium + Premium;
                         tempPremEndDate = tempPremEndDate.AddMonths(GetModeDiviFact(Mode));
                     }
-                    while (tempPremEndDate < tempToInflowDate);
+                    while (GetModeDiviFact(Mode) > 0 && tempPremEndDate < tempToInflowDate);
                     returnValue = tempTotalPremium * (AmtExpePer * 0.01);
                     break;
                 case ((int)PolicyCashFlowRuleAmountExpected.AnnualizedPremium):

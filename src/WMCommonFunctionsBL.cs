@@ -434,6 +434,14 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
 
                     while (premiumStartDate <= Convert.ToDateTime(row["EndDate"]))
                     {
+                        // A blank payment mode is written back into the enquiry row as "Y" so that
+                        // every schedule row, the step lookup and the single-premium check below
+                        // see a value.
+                        if (row["PaymMode"] == System.DBNull.Value || row["PaymMode"] == null || row["PaymMode"].ToString().Trim() == "")
+                        {
+                            row["PaymMode"] = "Y";
+                        }
+
                         insertRow = premiumScheduleTable.NewRow();
                         insertRow["PoliKey"] = row["PoliKey"];
                         insertRow["DueDate"] = premiumStartDate;
@@ -443,14 +451,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
 
                         premiumScheduleTable.Rows.Add(insertRow);
                         premiumScheduleTable.AcceptChanges();
-
-                        // A blank payment mode is written back into the enquiry row as "Y" so that
-                        // the step lookup and the single-premium check below see a value. The
-                        // first schedule row keeps the original blank.
-                        if (row["PaymMode"] == System.DBNull.Value || row["PaymMode"] == null || row["PaymMode"].ToString().Trim() == "")
-                        {
-                            row["PaymMode"] = "Y";
-                        }
 
                         // The month step comes from GetModeDiviFact. If it returns 0 or a negative
                         // number, the date never passes EndDate and the loop never ends, unless

@@ -99,9 +99,9 @@ CREATE TABLE Policies (
     DueDate DATETIME
 );
 
--- The cash-flow rules of a policy product. AmouReceFromYear and AmouReceUptoYear are the
+-- The cash-flow rules of a policy product. AmouReceFromYearOf and AmouReceUptoYearOf are the
 -- ExpBenifitIncomeYearOf values that the first and the last inflow count from, with their years in
--- AmouReceFromYearOf and AmouReceUptoYearOf; Intervals is the step in years between inflows.
+-- AmouReceFromYear and AmouReceUptoYear; Intervals is the step in years between inflows.
 -- AmtExpePer is the percentage of the PolicyCashFlowRuleAmountExpected value in AmtExpePerof, and
 -- IsComp says whether an increase compounds.
 CREATE TABLE CashFlowRules (

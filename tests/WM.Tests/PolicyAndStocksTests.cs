@@ -27,7 +27,7 @@ namespace WM.Tests
         private void AddCashFlowRule(int prodID, int fromYearOf, int fromYears, int uptoYearOf, int uptoYears, int intervals,
             PolicyCashFlowRuleAmountExpected amountOf, int percent, bool isComp)
         {
-            Sql("INSERT INTO CashFlowRules (ProdID, AmouReceFromYear, AmouReceFromYearOf, AmouReceUptoYear, AmouReceUptoYearOf, Intervals,"
+            Sql("INSERT INTO CashFlowRules (ProdID, AmouReceFromYearOf, AmouReceFromYear, AmouReceUptoYearOf, AmouReceUptoYear, Intervals,"
                 + " AmtExpePerof, AmtExpePer, IsComp, CashFlowType, CashFlowDesc) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, 'I', 'Benefit')",
                 prodID, fromYearOf, fromYears, uptoYearOf, uptoYears, intervals, (int)amountOf, percent, isComp);
         }
@@ -70,6 +70,19 @@ namespace WM.Tests
 
             Assert.Equal(20000.0, Assert.Single(Policy.GetCashFlowTable(PolicyParameters(1)).Select())["CashFlowAmou"]);
             Assert.Equal(10250.0, Assert.Single(Policy.GetCashFlowTable(PolicyParameters(2)).Select())["CashFlowAmou"]);
+        }
+
+        [Fact]
+        public void CashFlow_PremiumRule_CountsPremiumsPaidByTheInflow()
+        {
+            AddCashFlowRule(1, (int)ExpBenifitIncomeYearOf.CommDate, 2, (int)ExpBenifitIncomeYearOf.CommDate, 2, 1,
+                PolicyCashFlowRuleAmountExpected.Premium, 100, false);
+            DBParameters parameters = PolicyParameters(1);
+
+            Assert.Equal(20000.0, Assert.Single(Policy.GetCashFlowTable(parameters).Select())["CashFlowAmou"]);
+            parameters.Item("Mode").Value = "S";
+            Assert.True(System.Threading.Tasks.Task.Run(() =>
+                Assert.Equal(2500.0, Assert.Single(Policy.GetCashFlowTable(parameters).Select())["CashFlowAmou"])).Wait(10000));
         }
 
         [Fact]
