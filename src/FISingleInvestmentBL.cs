@@ -109,8 +109,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
         /// <summary>
         /// Compound interest, P * (1 + r/(n*100))^(n*term), with n = 4, 2 or 1 for Q, H or Y.
         /// Example: 10000 at 8% quarterly for 1 year gives 10000 * 1.02^4 ≈ 10824.32. Only termUnit
-        /// "Y" is handled; anything else returns 0. An unknown mode leaves basic at 0, so the
-        /// result is 0 for term &gt; 0 and P for term 0.
+        /// "Y" is handled; anything else returns 0. An unknown mode leaves basic and compTerm at
+        /// 0, and 0^0 is 1, so the result is P.
         /// </summary>
         public double GetMaturityValue(double principalValue, double interestRate, int term, string termUnit, string compoundingMode)
         {
@@ -256,20 +256,16 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
 
         /// <summary>
         /// Total paid in, instaAmt times the number of deposit periods between the dates, as
-        /// counted by the DAL. commonFunctionBL is created but not used in the calculation.
+        /// counted by the DAL.
         /// </summary>
         public double GetRDInvestmentValue(DateTime rdStartDate, DateTime rdEndDate, int instaAmt, string depoFreq)
         {
             int diffrence = 0;
-            int days = 0;
             double investmentValue = 0;
-            CommonFunctionsBL commonFunctionBL = null;
             CommonFunctionsAccessDAL commonFunctionAccessDAL = null;
 
             try
             {
-                commonFunctionBL = new CommonFunctionsBL(dataLibrary);
-
                 commonFunctionAccessDAL = new CommonFunctionsAccessDAL(dataLibrary);
                 // The period count comes back through the ref parameter; how depoFreq maps to a
                 // unit is decided by the DAL.
@@ -283,10 +279,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
             catch (Exception ex)
             {
                 throw ex;
-            }
-            finally
-            {
-                commonFunctionBL = null;
             }
         }
 
