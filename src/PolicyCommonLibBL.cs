@@ -54,9 +54,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
 			DataTable dataTable = null;
 			DataTable cashFlowTable = null;
 			DataRow tempDataRow = null;
-			int intYearDiffMPET = 0;
-			int intYearTerm = 0;
-			int intYearPPT = 0;
+			int intIntervals = 0;
+			int intAmtExpePerOf = 0;
+			int intAmtExpePer = 0;
 			int intReceYearFrom = 0;
 			int intfromYearOf = 0;
 			int intReceYearUpto = 0;
@@ -109,9 +109,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
                         intfromYearOf	 = Convert.ToInt16(row["AmouReceFromYearOf"]);
 						intReceYearUpto	 = Convert.ToInt16(row["AmouReceUptoYear"]);
 						intReceYearUptoOf = Convert.ToInt16(row["AmouReceUptoYearOf"]);
-						intYearDiffMPET	 = Convert.ToInt16(row["Intervals"]);
-						intYearTerm		 = Convert.ToInt16(row["AmtExpePerof"]);
-						intYearPPT		 = Convert.ToInt16(row["AmtExpePer"]);
+						intIntervals	 = Convert.ToInt16(row["Intervals"]);
+						intAmtExpePerOf	 = Convert.ToInt16(row["AmtExpePerof"]);
+						intAmtExpePer	 = Convert.ToInt16(row["AmtExpePer"]);
 						isCompnd = Convert.ToBoolean(row["IsComp"]);
                         // The "Upto" date is worked out before the "From" date, but both only feed
                         // the loop bounds, so the order has no effect.
@@ -129,7 +129,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
 							if(tempPrevInflowdate <= tempToInflowDate) 
 							{
 								tempDataRow  = cashFlowTable.NewRow();
-                                dbInflAmout = GetInflowAmount(tempPrevInflowdate, intYearTerm, intYearPPT, tempCommDate, dblSumAssured, dblPremium, bytPPT, bytTerm, strMode, isCompnd);
+                                dbInflAmout = GetInflowAmount(tempPrevInflowdate, intAmtExpePerOf, intAmtExpePer, tempCommDate, dblSumAssured, dblPremium, bytPPT, bytTerm, strMode, isCompnd);
                                 tempDataRow["CashFlowDate"] = tempPrevInflowdate;
                                 // Amounts are rounded to whole units. Math.Round uses banker's
                                 // rounding, so 2.5 becomes 2.
@@ -139,7 +139,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
 								tempDataRow["RowStatus"] = Convert.ToByte(RowStatus.New);
 								cashFlowTable.Rows.Add(tempDataRow);
 							}
-							tempPrevInflowdate = tempPrevInflowdate.AddYears(intYearDiffMPET);
+							tempPrevInflowdate = tempPrevInflowdate.AddYears(intIntervals);
 						}
 					}
 				}
@@ -268,8 +268,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
         private double GetInflowAmount(DateTime inflowDate, int ExpecAmtOf, int AmtExpePer, DateTime CommDate, double SumAssured, double Premium, byte PPT, byte Term, string Mode, bool IsComp)
         {
             double tempTotalPremium = 0, returnValue = 0;
-            DateTime tempPremEndDate = CommDate;
-            DateTime tempFromInflowDate, tempToInflowDate;
+            DateTime tempPremDate = CommDate;
+            DateTime tempPremEndDate, tempToInflowDate;
             switch (ExpecAmtOf)
             {
                 case ((int)PolicyCashFlowRuleAmountExpected.SumAssured):
@@ -278,9 +278,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
                 case ((int)PolicyCashFlowRuleAmountExpected.Premium):
                     // Premiums are only counted up to the inflow date or the end of the
                     // premium-paying term, whichever comes first.
-                    tempFromInflowDate = GetPremEndDate(CommDate, PPT);
-                    if (inflowDate > tempFromInflowDate)
-                        tempToInflowDate = tempFromInflowDate;
+                    tempPremEndDate = GetPremEndDate(CommDate, PPT);
+                    if (inflowDate > tempPremEndDate)
+                        tempToInflowDate = tempPremEndDate;
                     else
                         tempToInflowDate = inflowDate;
                     // The do-while always counts at least one premium. With mode S the step is 0
@@ -288,9 +288,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
                     do
                     {
                         tempTotalPremium = tempTotalPremium + Premium;
-                        tempPremEndDate = tempPremEndDate.AddMonths(GetModeDiviFact(Mode));
+                        tempPremDate = tempPremDate.AddMonths(GetModeDiviFact(Mode));
                     }
-                    while (GetModeDiviFact(Mode) > 0 && tempPremEndDate < tempToInflowDate);
+                    while (GetModeDiviFact(Mode) > 0 && tempPremDate < tempToInflowDate);
                     returnValue = tempTotalPremium * (AmtExpePer * 0.01);
                     break;
                 case ((int)PolicyCashFlowRuleAmountExpected.AnnualizedPremium):
@@ -318,22 +318,22 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
                     // Annual premium is counted only for years that start before the end of the
                     // premium-paying term. Each year adds the given percentage of the premium paid
                     // so far.
-                    tempFromInflowDate = CommDate.AddYears(PPT);
+                    tempPremEndDate = CommDate.AddYears(PPT);
                     tempToInflowDate = inflowDate;
-                    tempPremEndDate = CommDate;
+                    tempPremDate = CommDate;
                     tempTotalPremium = GetModeMultFact(Mode) * Premium;
                     if (IsComp == false)
                     {
                         do
                         {
-                            if (tempPremEndDate < tempFromInflowDate)
+                            if (tempPremDate < tempPremEndDate)
                             {
                                 tempTotalInvestedPremium += tempTotalPremium;
                             }
                             returnValue = returnValue + (tempTotalInvestedPremium * (AmtExpePer * 0.01));
-                            tempPremEndDate = tempPremEndDate.AddYears(1);
+                            tempPremDate = tempPremDate.AddYears(1);
                         }
-                        while (tempPremEndDate < tempToInflowDate);
+                        while (tempPremDate < tempToInflowDate);
                     }
                     else
                     {
