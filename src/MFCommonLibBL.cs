@@ -14,7 +14,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
     public class MFCommonLibBL
     {
         /// <summary>
-        /// These constants are not used in the code shown here.
+        /// These constants are not used in this class.
         /// </summary>
         private const byte DIVIDEND_REINVESTMENT = 4;
         private const byte BONUS = 5;

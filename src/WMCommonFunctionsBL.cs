@@ -18,7 +18,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
         #region Private Members
 
         /// <summary>
-        /// Data-source keys and registry names; only DATASOURCE_KEY_SS is used in the code here.
+        /// Data-source keys and registry names; only DATASOURCE_KEY_SS is used in this class.
         /// </summary>
         private const string DATASOURCE_KEY_FM = "VMGSys";
         private const string DATASOURCE_KEY_VMPro = "VMPro";
@@ -815,7 +815,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.WM
             {
                 
                 CreateCommonFunctionAccessDAL();
-                // Null when no agent row exists, as the summary states.
                 agentRow = iWMCommonLibFunctionsDAL.GetAgentInfo();
             }
             catch
